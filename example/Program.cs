@@ -1,5 +1,6 @@
 // Does the host's part: registers the adapter from appsettings.json and runs one of its jobs.
 using System.Globalization;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using CallaVel;
@@ -43,5 +44,10 @@ if (result is null)
     return 1;
 }
 
-Console.WriteLine(JsonSerializer.Serialize(result, new JsonSerializerOptions { WriteIndented = true, Converters = { new JsonStringEnumConverter() } }));
+Console.WriteLine(JsonSerializer.Serialize(result, new JsonSerializerOptions
+{
+    WriteIndented = true,
+    Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
+    Converters = { new JsonStringEnumConverter() },
+}));
 return 0;
