@@ -200,6 +200,11 @@ internal sealed class CallaVelAdapter : IProviderAdapter
 
     private static PaymentDetailsType ResolveDetailsType(CreatePaymentResult payment)
     {
+        if (payment.Type == "iban")
+        {
+            return PaymentDetailsType.Iban;
+        }
+
         if (!string.IsNullOrEmpty(payment.CardNumber))
         {
             return PaymentDetailsType.BankCard;
@@ -215,7 +220,7 @@ internal sealed class CallaVelAdapter : IProviderAdapter
     
     private static CardPaymentDetails? CreateCardDetails(CreatePaymentResult payment)
     {
-        if (string.IsNullOrEmpty(payment.CardNumber))
+        if (string.IsNullOrEmpty(payment.CardNumber) || payment.Type == "iban")
         {
             return null;
         }

@@ -28,7 +28,7 @@ namespace SYRENO.ShardController.ProviderAdapter.Enums
 
     public enum ProviderActionType { DisplayPaymentDetails }
 
-    public enum PaymentDetailsType { Unknown, BankCard, Phone }
+    public enum PaymentDetailsType { Unknown, BankCard, Phone, Iban }
 }
 
 namespace SYRENO.ShardController.ProviderAdapter.Models

@@ -48,6 +48,8 @@ public class PaymentTests
 
         Assert.Equal(PaymentDetailsType.Phone, phone.Action?.DisplayPaymentDetails?.Type);
         Assert.Equal(new PhonePaymentDetails(79001234567, "Ivan Petrov"), phone.Action?.DisplayPaymentDetails?.Phone);
+        Assert.Equal(PaymentDetailsType.Iban, iban.Action?.DisplayPaymentDetails?.Type);
+        Assert.Null(iban.Action?.DisplayPaymentDetails?.Card);
         Assert.Equal(new IbanPaymentDetails("KZ86125KZT5004100100", "ivan.p"), iban.Action?.DisplayPaymentDetails?.Iban);
     }
 
