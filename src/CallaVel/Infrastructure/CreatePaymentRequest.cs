@@ -1,4 +1,3 @@
-using System.Diagnostics.CodeAnalysis;
 using System.Text.Json.Serialization;
 
 namespace CallaVel.Infrastructure
@@ -8,29 +7,6 @@ namespace CallaVel.Infrastructure
 	/// </summary>
 	public record CreatePaymentRequest
 	{
-		/// <summary>
-		/// Initializes a new instance of the <see cref="CreatePaymentRequest"/> class.
-		/// </summary>
-		public CreatePaymentRequest()
-		{
-		}
-
-		/// <summary>
-		/// Copy constructor for the record; SetsRequiredMembers lets it compile without
-		/// initializers, so it must assign every required member.
-		/// </summary>
-		[SetsRequiredMembers]
-		protected CreatePaymentRequest(CreatePaymentRequest original)
-		{
-			// Copies each property one by one, so any new property must also be added here or
-			// derived copies will lose it.
-			Sum = original.Sum;
-			Type = original.Type;
-			Geo = original.Geo;
-			CallbackUrl = original.CallbackUrl;
-			OutterId = original.OutterId;
-		}
-
 		/// <summary>
 		/// Gets a amount of payment.
 		/// </summary>
