@@ -68,7 +68,7 @@ internal sealed class CallaVelAdapter : IProviderAdapter
 
         if (callbackData == null)
         {
-            CallbackHandlerLogs.DesializedIntoNull(_logger, ProviderCode, callback.Body);
+            CallbackHandlerLogs.DeserializedIntoNull(_logger, ProviderCode, callback.Body);
             return Task.FromResult(new CallbackEvent
             {
                 ProviderCode = ProviderCode,

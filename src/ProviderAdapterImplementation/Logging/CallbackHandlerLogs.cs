@@ -15,7 +15,7 @@ namespace ProviderAdapterImplementation.Logging
 		public static partial void RawCallbackBodyPayload(ILogger logger, string provider, string callbackBody);
 
 		[LoggerMessage(Level = LogLevel.Warning, Message = "Callback from {Provider} deserialized into null: {CallbackBody}")]
-		public static partial void DesializedIntoNull(ILogger logger, string provider, string callbackBody);
+		public static partial void DeserializedIntoNull(ILogger logger, string provider, string callbackBody);
 
 		/// <summary>
 		/// The @ asks structured loggers to destructure the value, but a string is logged as is.
