@@ -111,7 +111,7 @@ internal sealed class CallaVelAdapter : IProviderAdapter
     private async Task<ExecuteResponse> ExecuteValid(ExecuteRequest request, PaymentMethod paymentMethod, CancellationToken cancellationToken)
     {
         var response = await _rfApiClient.CreatePayment(
-            string.Concat("Token ", paymentMethod.Token),
+            $"Token {paymentMethod.Token}",
             new CreatePaymentRequest
             {
                 OutterId = request.AttemptId.ToString(),

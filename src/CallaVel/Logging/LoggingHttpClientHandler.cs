@@ -40,12 +40,11 @@ namespace CallaVel.Logging
 			// The request goes on to the inner handler only after it has been logged, so the log
 			// records what was sent even if sending throws.
 			var result = await base.SendAsync(request, cancellationToken);
-			var responseStatusCode = result.StatusCode;
 			// The response body is read before returning, so it is buffered in memory and callers
 			// can still read it afterwards.
 			var responseBody = await result.Content!.ReadAsStringAsync(cancellationToken);
 
-			LogResponseWithContent(responseStatusCode, responseBody);
+			LogResponseWithContent(result.StatusCode, responseBody);
 
 			return result;
 		}
